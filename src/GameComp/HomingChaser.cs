@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+
+namespace GameComp
+{
+    /// <summary>
+    /// Shot passing 2 in the slot the other types fill with 0 or 1, and a shorter 5000 lifetime.
+    /// </summary>
+    public class HomingChaser : GenericProjectile
+    {
+        public HomingChaser(Vector2 pos, Vector2 vel, Player p, Rectangle border) : base(pos, Vector2.Normalize(vel) * 600,
+                                                                                new Vector2(0), Color.Purple, 2, 5000,
+                                                                                border, p)
+        {
+        }
+
+        /// <summary>
+        /// Factory matching the shared Generate signature; the projectile list goes unused.
+        /// </summary>
+        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+                                                     List<GenericProjectile> projectiles)
+        {
+            return new HomingChaser(pos, vel, p, border);
+        }
+    }
+}
