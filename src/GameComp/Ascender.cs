@@ -12,7 +12,7 @@ namespace GameComp
     /// from above, shows speech bubbles, can be stripped or set on fire, and flags itself Destroyed
     /// once it has dropped below the screen and its glow has faded.
     /// </summary>
-    public class Ascender
+    public partial class Ascender
     {
         Outfit m_outfit;
         int m_iTimer;
