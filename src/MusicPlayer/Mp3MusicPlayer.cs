@@ -7,11 +7,12 @@ using Microsoft.Xna.Framework.Media;
 namespace MusicPlayer
 {
     /// <summary>
-    /// Plays a list of songs (Content/&lt;name&gt;.ogg) one after another through MediaPlayer.
+    /// Plays a list of songs one after another through MediaPlayer.
     /// </summary>
     public static class Mp3MusicPlayer
     {
         static string m_contentRoot;
+        static Dictionary<string, Song> m_loaded = new Dictionary<string, Song>();
         static List<Song> m_songs = new List<Song>();
         static int m_iSong;
         static bool m_bRepeat;
@@ -30,11 +31,25 @@ namespace MusicPlayer
         public static void Initialize(List<string> songs, bool shuffle, bool repeat)
         {
             IEnumerable<string> order = shuffle ? songs.OrderBy(song => RandomGen.GetRand(0f, 1f)) : songs;
-            m_songs = order.Select(song => Song.FromUri(song, new Uri(Path.GetFullPath(Path.Combine(m_contentRoot, song + ".ogg"))))).ToList();
+            m_songs = order.Select(GetSong).ToList();
             m_bRepeat = repeat;
             m_fFadeTime = 0f;
             MediaPlayer.Volume = 1f;
             Play(0);
+        }
+
+        /// <summary>
+        /// Loads each song once from Content/&lt;name&gt;.ogg.
+        /// </summary>
+        static Song GetSong(string name)
+        {
+            Song song;
+            if (!m_loaded.TryGetValue(name, out song))
+            {
+                song = Song.FromUri(name, new Uri(Path.GetFullPath(Path.Combine(m_contentRoot, name + ".ogg"))));
+                m_loaded[name] = song;
+            }
+            return song;
         }
 
         static void Play(int song)
