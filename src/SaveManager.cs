@@ -297,6 +297,7 @@ public static class SaveManager
             if (gamer == null)
             {
                 m_StorageDevice = null;
+                getDeviceResult = null;
             }
             else
             {

@@ -168,6 +168,7 @@ namespace GameComp
         {
             Destroyed = false;
             m_bIsOnFire = false;
+            m_iTimer = 0;
             // Believers that do not start on the ground enter from above already naked; ground
             // believers stay clothed until stripped.
             m_bNaked = !onGround;
@@ -331,9 +332,9 @@ namespace GameComp
                 }
 
             }
-            // Only naked believers move; clothed ones stay where they are until stripped or set on
-            // fire.
-            if (m_bNaked)
+            // Only naked or burning believers move; clothed ones stay where they are until stripped
+            // or set on fire.
+            if (m_bNaked || IsOnFire)
             {
                 m_outfit.Position += gameTime.FractionOfSecond * m_velocity;
                 if (!IsOnFire)

@@ -177,6 +177,8 @@ namespace GameComp
 
             if ( m_player )
             {
+                m_bodyParts.Clear();
+                m_shadows.Clear();
                 // body
                 m_bodyParts.Add( TextureContainer.GetSprite( "images/spritesheet",
                     new Rectangle( 211, 71, 32, 27 ), Vector2.Zero, depth ) );

@@ -261,7 +261,7 @@ namespace GameComp
         public Vector2 FindSpawnPoint(out Vector2 direction)
         {
             // find perimmeter
-            float per = m_border.Width + m_border.Height * 2;
+            float per = m_border.Width * 2 + m_border.Height * 2;
             // get random
             float res = RandomGen.GetRand(0, per);
             Vector2 dir;

@@ -66,12 +66,19 @@ public class RuleTests
     }
 
     [Fact]
-    public void SaveManager_AControllerWhoseGamerIsGoneCannotSaveToTheCachedDevice()
+    public void SaveManager_AGamerWhoIsBackGetsANewDeviceAndOneWhoIsGoneCannotSaveToTheCachedDevice()
     {
         Reset();
         SaveManager.LoadGlobalOptions();
         Frame();
         Assert.Empty(Stack);
+        ControlManager.ActiveMenuIndex = 2;
+        SaveManager.SaveGlobalOptions();
+        ControlManager.ActiveMenuIndex = 0;
+        Frame();
+        Assert.True(SaveManager.CanSave());
+        Assert.Empty(Stack);
+
         ControlManager.ActiveMenuIndex = 2;
         SaveManager.SaveGlobalOptions();
         Frame();
@@ -105,6 +112,18 @@ public class RuleTests
         Assert.Equal(2, Get<List<Angel>>(manager, "m_angel").Count);
         manager.Update(Time(1));
         Assert.Equal(3, Get<List<Angel>>(manager, "m_angel").Count);
+    }
+
+    [Fact]
+    public void Projectiles_SpawnPointsLieOnEveryEdgeOfTheBorder()
+    {
+        Reset();
+        ProjectileManager manager = new ProjectileManager(new List<GenericProjectile>(), Border, new Player(true));
+        List<Vector2> points = Enumerable.Range(0, 200).Select(i => manager.FindSpawnPoint(out Vector2 direction)).ToList();
+        Assert.Contains(points, p => p.X == Border.Left);
+        Assert.Contains(points, p => p.X == Border.Right);
+        Assert.Contains(points, p => p.Y == Border.Top);
+        Assert.Contains(points, p => p.Y == Border.Bottom);
     }
 
     [Fact]
@@ -350,5 +369,29 @@ public class RuleTests
         Assert.False(believer.Destroyed);
         believer.Update(Time(300));
         Assert.True(believer.Destroyed);
+    }
+
+    [Fact]
+    public void Believers_AReusedBelieverSpeaksAgainABurningOneFallsEvenClothedAndARebuiltFigureKeepsSixParts()
+    {
+        Reset();
+        Ascender reused = new Ascender(false);
+        reused.Update(Time(5000));
+        reused.Init(false);
+        reused.Update(Time(Get<int>(reused, "m_iRevealTime") + 100));
+        Assert.Equal(0.7f, Get<SpriteInstance>(reused, "m_textBubble").Alpha);
+
+        Ascender clothed = new Ascender(true);
+        clothed.IsOnFire = true;
+        for (int i = 0; i < 100 && !clothed.Destroyed; i++)
+        {
+            clothed.Update(Time(16));
+        }
+        Assert.True(clothed.Destroyed);
+
+        Outfit player = new Outfit(true, false);
+        player.Init();
+        Assert.Equal(6, Get<List<SpriteInstance>>(player, "m_bodyParts").Count);
+        Assert.Equal(6, Get<List<SpriteInstance>>(player, "m_shadows").Count);
     }
 }
