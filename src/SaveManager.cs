@@ -98,11 +98,11 @@ public static class SaveManager
                             optionSet saveObj =  m_savedOptions;
                             saveObj.SaveVersion = CUR_SAVE_VER;
 
-                            IsolatedStorageFile userSaveStore = IsolatedStorageFile.GetUserStoreForApplication();
+                            using IsolatedStorageFile userSaveStore = IsolatedStorageFile.GetUserStoreForApplication();
                             string filePath = SAVE_DEFINE_NAME + ".sav";
                             // FileMode.Create overwrites any earlier save. An exception here goes
                             // to the catch block below, which may turn off saving.
-                            Stream innerSaveStream = userSaveStore.OpenFile(filePath, FileMode.Create);
+                            using Stream innerSaveStream = userSaveStore.OpenFile(filePath, FileMode.Create);
                             XmlSerializer xmlOutSaver = new XmlSerializer(typeof(optionSet));
                             xmlOutSaver.Serialize(innerSaveStream, saveObj);
                             innerSaveStream.Close();
@@ -144,7 +144,7 @@ public static class SaveManager
                     try
                     {
                         // Attempt to Load the file
-                        IsolatedStorageFile userLoadStore = IsolatedStorageFile.GetUserStoreForApplication();
+                        using IsolatedStorageFile userLoadStore = IsolatedStorageFile.GetUserStoreForApplication();
                         string filePath = SAVE_DEFINE_NAME + ".sav";
                         // A load that reaches the device turns saving back on, even if an earlier
                         // failure had turned it off.
@@ -152,7 +152,7 @@ public static class SaveManager
                         if (userLoadStore.FileExists(filePath))
                         {
 
-                            Stream innerLoadStream = userLoadStore.OpenFile(filePath, FileMode.Open);
+                            using Stream innerLoadStream = userLoadStore.OpenFile(filePath, FileMode.Open);
                             optionSet optionYout = new optionSet();
                             XmlSerializer xmlInLoader = new XmlSerializer(typeof(optionSet));
                             optionYout = (optionSet)xmlInLoader.Deserialize(innerLoadStream);

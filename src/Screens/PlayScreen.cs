@@ -222,7 +222,7 @@ namespace Screens
                 m_god.Update(gameTime);
             // Only falling off the bottom counts; while below, the fade rises by 1 per second and
             // the score screen opens once fully black.
-            if (m_player.Position.Y > SceneRenderer.GetCameraPosition().Y + SceneRenderer.GetScreenDim().Y)
+            if (m_player.Position.Y > SceneRenderer.GetCameraPosition().Y + SceneRenderer.GetScreenDim().Y / 2f)
             {
                 m_fade.Alpha += gameTime.FractionOfSecond;
                 if (m_fade.Alpha >= 1)
