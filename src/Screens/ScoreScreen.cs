@@ -106,6 +106,8 @@ namespace Screens
         public override void Draw(TimeTracker gameTime)
         {
             m_spr.Draw(gameTime);
+            m_spr1.Draw(gameTime);
+            m_spr2.Draw(gameTime);
             for (int i = 0; i < m_outfits.Count; i++)
                 m_outfits[i].Draw(gameTime);
 
