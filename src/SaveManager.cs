@@ -153,13 +153,12 @@ public static class SaveManager
                         {
 
                             using Stream innerLoadStream = userLoadStore.OpenFile(filePath, FileMode.Open);
-                            optionSet optionYout = new optionSet();
                             XmlSerializer xmlInLoader = new XmlSerializer(typeof(optionSet));
-                            optionYout = (optionSet)xmlInLoader.Deserialize(innerLoadStream);
+                            optionSet loadedOptions = (optionSet)xmlInLoader.Deserialize(innerLoadStream);
 
-                            if (optionYout.SaveVersion == CUR_SAVE_VER)
+                            if (loadedOptions.SaveVersion == CUR_SAVE_VER)
                             {
-                                m_savedOptions = optionYout;
+                                m_savedOptions = loadedOptions;
                             }
                             else
                             {

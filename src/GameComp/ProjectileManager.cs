@@ -41,7 +41,7 @@ namespace GameComp
         int m_iParticleTimer;
         SpriteImage m_particleImg;
 
-        List<Angel> m_angel;
+        List<Angel> m_angels;
 
         List<generateMethod> m_generators;
 
@@ -56,8 +56,8 @@ namespace GameComp
             m_charge = GameComp.SoundManager.GetSoundEffect("sfx/charge");
             m_fire = GameComp.SoundManager.GetSoundEffect("sfx/fire");
 
-            m_angel = new List<Angel>();
-            m_angel.Add(new Angel(r, this));
+            m_angels = new List<Angel>();
+            m_angels.Add(new Angel(r, this));
             m_particleImg = TextureContainer.GetImage("images/spritesheet", new Rectangle(635, 545, 105, 105));
             m_iParticleTimer = 0;
             m_projectileQueue = new List<GenericProjectile>();
@@ -150,8 +150,8 @@ namespace GameComp
             // draw shot charges
             if (m_iTimer > 7000)
             {
-                for (int i = 0; i < m_angel.Count; i++)
-                    m_angel[i].Draw(gameTime);
+                for (int i = 0; i < m_angels.Count; i++)
+                    m_angels[i].Draw(gameTime);
             }
         }
 
@@ -198,9 +198,9 @@ namespace GameComp
                 if (m_fSpawnRate < 0.4f)
                     m_fSpawnRate = 0.4f;
                 // give an extra angel
-                if (m_iTimer > 50 * 1000 && m_angel.Count == 1 ||
-                    m_iTimer >= 130 * 1000 && m_angel.Count == 2)
-                    m_angel.Add(new Angel(m_border, this));
+                if (m_iTimer > 50 * 1000 && m_angels.Count == 1 ||
+                    m_iTimer >= 130 * 1000 && m_angels.Count == 2)
+                    m_angels.Add(new Angel(m_border, this));
                 // spawn a random shot
                 if (m_iTimer > m_iSpawnTime)
                 {
@@ -208,14 +208,14 @@ namespace GameComp
                     // early and 0.4 x 1000 = 0.4 s at the minimum.
                     m_iSpawnTime = (int)((float)m_iTimer + (float)m_fSpawnRate * (int)RandomGen.GetRand(600, 3000));
                     SoundManager.AddSoundToPlay(m_charge, 0.3f, 0f, 0);
-                    m_angel[(int)RandomGen.GetRand(0, m_angel.Count)].Spawn();
+                    m_angels[(int)RandomGen.GetRand(0, m_angels.Count)].Spawn();
                 }
-                bool particleDie = false;
+                bool emitSmoke = false;
                 m_iParticleTimer += gameTime.ElapsedMilli;
                 // Smoke from charging shots is emitted at most once per 40 ms, not once per frame.
                 if (m_iParticleTimer > 40)
                 {
-                    particleDie = true;
+                    emitSmoke = true;
                     m_iParticleTimer -= 40;
                 }
                 for (int i = m_projectileTimers.Count - 1; i >= 0; i--)
@@ -223,7 +223,7 @@ namespace GameComp
                     // update queued projectiles
                     m_projectileTimers[i] -= gameTime.ElapsedMilli;
                     // queued projectile particles
-                    if (particleDie)
+                    if (emitSmoke)
                     {
                         // smoke
                         Vector2 dir = new Vector2(600, 0);
@@ -249,8 +249,8 @@ namespace GameComp
                     }
                 }
 
-                for (int i = 0; i < m_angel.Count; i++)
-                    m_angel[i].Update(gameTime);
+                for (int i = 0; i < m_angels.Count; i++)
+                    m_angels[i].Update(gameTime);
             }
         }
 

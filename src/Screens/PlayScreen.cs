@@ -35,7 +35,7 @@ namespace Screens
         Player m_player;
         int m_iAscendTimer;
 
-        SpriteInstance sppp, spp2, spp3, spp4;
+        SpriteInstance m_lightning1, m_lightning2, m_lightning3, m_lightning4;
 
         int m_cloudTimer;
         int m_iScore;
@@ -67,19 +67,19 @@ namespace Screens
             m_iGodTextTimer = 7000;
 
             // BG lightning
-            sppp = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 80);
-            sppp.Additive = true;
+            m_lightning1 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 80);
+            m_lightning1.Additive = true;
 
-            spp2 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 99.5f);
-            spp2.Additive = true;
+            m_lightning2 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 99.5f);
+            m_lightning2.Additive = true;
             
-            spp3 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 98.5f);
-            spp4 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 66.5f);
+            m_lightning3 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 98.5f);
+            m_lightning4 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 66.5f);
 
-            sppp.Alpha = 0;
-            spp2.Alpha = 0;
-            spp3.Alpha = 0;
-            spp4.Alpha = 0;
+            m_lightning1.Alpha = 0;
+            m_lightning2.Alpha = 0;
+            m_lightning3.Alpha = 0;
+            m_lightning4.Alpha = 0;
 
 
             // A 2-pixel-wide strip of the sheet stretched to the whole screen, so it acts as a
@@ -119,10 +119,10 @@ namespace Screens
             SceneRenderer.DrawStringCentered(fonts.ONE, m_scoreString, SceneRenderer.GetCameraPosition() + new Vector2(0, 250), Color.Black, 2000);
 
             // flare
-            sppp.Draw(gameTime);
-            spp2.Draw(gameTime);
-            spp3.Draw(gameTime);
-            spp4.Draw(gameTime);
+            m_lightning1.Draw(gameTime);
+            m_lightning2.Draw(gameTime);
+            m_lightning3.Draw(gameTime);
+            m_lightning4.Draw(gameTime);
 
             m_bg.Position = SceneRenderer.GetCameraPosition();
             m_bg.Draw(gameTime);

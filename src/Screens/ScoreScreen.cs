@@ -19,12 +19,12 @@ namespace Screens
     /// </summary>
     public class ScoreScreen : Screen
     {
-        SpriteInstance m_spr;
+        SpriteInstance m_backdrop;
         List<GameComp.Outfit> m_outfits;
         List<Vector2> m_velocities;
         List<float> m_rotations;
-        SpriteInstance m_spr1;
-        SpriteInstance m_spr2;
+        SpriteInstance m_textPanel;
+        SpriteInstance m_promptPanel;
         int m_iTimer;
         List<string> m_Text;
         string m_sendText;
@@ -64,17 +64,17 @@ namespace Screens
             }
             // A full-screen white backdrop, then two half-transparent black panels: one behind the
             // taunt lines (160 up) and one behind the prompts (230 down).
-            m_spr = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 1f);
-            m_spr.SurfaceScale = new Vector2(1280f, 800f);
-            m_spr.Alpha = 1f;
-            m_spr1 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition() + new Vector2(0f, -160f), 10000f);
-            m_spr1.SurfaceScale = new Vector2(800f, 250f);
-            m_spr1.Alpha = .5f;
-            m_spr1.Color = Color.Black;
-            m_spr2 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition() + new Vector2(0f, 230f), 10000f);
-            m_spr2.SurfaceScale = new Vector2(500f, 150f);
-            m_spr2.Alpha = .5f;
-            m_spr2.Color = Color.Black;
+            m_backdrop = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 1f);
+            m_backdrop.SurfaceScale = new Vector2(1280f, 800f);
+            m_backdrop.Alpha = 1f;
+            m_textPanel = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition() + new Vector2(0f, -160f), 10000f);
+            m_textPanel.SurfaceScale = new Vector2(800f, 250f);
+            m_textPanel.Alpha = .5f;
+            m_textPanel.Color = Color.Black;
+            m_promptPanel = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition() + new Vector2(0f, 230f), 10000f);
+            m_promptPanel.SurfaceScale = new Vector2(500f, 150f);
+            m_promptPanel.Alpha = .5f;
+            m_promptPanel.Color = Color.Black;
 
             // Truncated to int so it can equal one loop index. The outfit with that index gets
             // true as its first constructor flag.
@@ -105,9 +105,9 @@ namespace Screens
 
         public override void Draw(TimeTracker gameTime)
         {
-            m_spr.Draw(gameTime);
-            m_spr1.Draw(gameTime);
-            m_spr2.Draw(gameTime);
+            m_backdrop.Draw(gameTime);
+            m_textPanel.Draw(gameTime);
+            m_promptPanel.Draw(gameTime);
             for (int i = 0; i < m_outfits.Count; i++)
                 m_outfits[i].Draw(gameTime);
 

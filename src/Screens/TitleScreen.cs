@@ -22,10 +22,10 @@ namespace Screens
         List<Cloud> m_clouds;
         Player m_player;
         int m_iAscendTimer = 0;
-        SpriteInstance sppp;
-        SpriteInstance spp2;
-        SpriteInstance spp3;
-        SpriteInstance spp4;
+        SpriteInstance m_lightning1;
+        SpriteInstance m_lightning2;
+        SpriteInstance m_lightning3;
+        SpriteInstance m_lightning4;
 
 
         int m_cloudTimer = 300;
@@ -84,17 +84,17 @@ namespace Screens
             m_floor.Position = SceneRenderer.GetCameraPosition() + new Vector2(0,(SceneRenderer.GetScreenDim().Y / 2f) - (m_floor.SurfaceScale.Y / 2f));
             m_floor.SurfaceScale = new Vector2(SceneRenderer.GetScreenDim().X, m_floor.SurfaceScale.Y);
 
-            sppp = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 80f);
-            sppp.Additive = true;
-            spp2 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 99.5f);
-            spp2.Additive = true;
-            spp3 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 98.5f);
-            spp4 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 66.5f);
+            m_lightning1 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 80f);
+            m_lightning1.Additive = true;
+            m_lightning2 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 99.5f);
+            m_lightning2.Additive = true;
+            m_lightning3 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 98.5f);
+            m_lightning4 = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 66.5f);
 
-            sppp.Alpha = 0f;
-            spp2.Alpha = 0f;
-            spp3.Alpha = 0f;
-            spp4.Alpha = 0f;
+            m_lightning1.Alpha = 0f;
+            m_lightning2.Alpha = 0f;
+            m_lightning3.Alpha = 0f;
+            m_lightning4.Alpha = 0f;
 
             m_bg = TextureContainer.GetSprite("images/spritesheet", new Rectangle(1014, 0, 2, 1024), new Vector2(), 1f);
             m_bg.SurfaceScale = SceneRenderer.GetScreenDim();
@@ -167,10 +167,10 @@ namespace Screens
             m_god.Draw(gameTime);
             m_floor.Draw(gameTime);
 
-            sppp.Draw(gameTime);
-            spp2.Draw(gameTime);
-            spp3.Draw(gameTime);
-            spp4.Draw(gameTime);
+            m_lightning1.Draw(gameTime);
+            m_lightning2.Draw(gameTime);
+            m_lightning3.Draw(gameTime);
+            m_lightning4.Draw(gameTime);
 
             m_bg.Position = SceneRenderer.GetCameraPosition();
             m_bg.Draw(gameTime);

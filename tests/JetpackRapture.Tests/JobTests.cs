@@ -127,7 +127,7 @@ public class JobTests
 
         Run(10000);
         Assert.Empty(shots);
-        Assert.Single(Get<List<Angel>>(manager, "m_angel"));
+        Assert.Single(Get<List<Angel>>(manager, "m_angels"));
         Run(1200, () => shots.Count > 0);
         Assert.NotEmpty(shots);
         Color[] firstTypes = { Color.Blue, new Color(Color.Blue.R, Color.Blue.G, Color.Blue.B - 1), Color.DarkBlue };

@@ -105,13 +105,13 @@ public class RuleTests
 
         ProjectileManager manager = new ProjectileManager(new List<GenericProjectile>(), Border, player);
         manager.Update(Time(50000));
-        Assert.Single(Get<List<Angel>>(manager, "m_angel"));
+        Assert.Single(Get<List<Angel>>(manager, "m_angels"));
         manager.Update(Time(1));
-        Assert.Equal(2, Get<List<Angel>>(manager, "m_angel").Count);
+        Assert.Equal(2, Get<List<Angel>>(manager, "m_angels").Count);
         manager.Update(Time(79998));
-        Assert.Equal(2, Get<List<Angel>>(manager, "m_angel").Count);
+        Assert.Equal(2, Get<List<Angel>>(manager, "m_angels").Count);
         manager.Update(Time(1));
-        Assert.Equal(3, Get<List<Angel>>(manager, "m_angel").Count);
+        Assert.Equal(3, Get<List<Angel>>(manager, "m_angels").Count);
     }
 
     [Fact]
