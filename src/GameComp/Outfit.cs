@@ -173,7 +173,7 @@ namespace GameComp
             m_outfit.Clear();
 
             // Even chance of either branch below.
-            bool femaleBody = RandomGen.GetRand( 0, 1 ) < 0.5f;
+            bool maleBody = RandomGen.GetRand( 0, 1 ) < 0.5f;
 
             if ( m_player )
             {
@@ -286,7 +286,7 @@ namespace GameComp
                     m_femaleUndies.SurfaceScale -= new Vector2( 0, 24 );
                 }
 
-                if ( femaleBody )
+                if ( maleBody )
                 {
                     m_bodyParts[0].Initialize( m_maleBody,
                         Vector2.Zero, depth );
@@ -412,7 +412,7 @@ namespace GameComp
                 m_shadows[i].Origin *= SCALED;
             }
 
-            if ( femaleBody )
+            if ( maleBody )
             {
                 m_undies = m_maleUndies;
             }

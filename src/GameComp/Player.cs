@@ -92,7 +92,7 @@ namespace GameComp
             m_usedTextIndexes = new List<int>();
 
             m_iTimer = 0;
-            m_iRevealTime = (8000);
+            m_iRevealTime = 8000;
             int id = (int)RandomGen.GetRand(0, m_possibleText.Count);
             m_usedTextIndexes.Add(id);
             m_text = m_possibleText[id];
@@ -147,8 +147,7 @@ namespace GameComp
 
         public void Die()
         {
-            // MAX_HORIZ_SPEED (2000) is passed here as the fade duration.
-            MusicPlayer.Mp3MusicPlayer.FadeOut(MAX_HORIZ_SPEED);
+            MusicPlayer.Mp3MusicPlayer.FadeOut(2000);
 
             m_bDead = true;
             m_vVel = new Vector2(RandomGen.GetRand(-400, 400), -600);
@@ -263,9 +262,8 @@ namespace GameComp
                         {
                             m_usedTextIndexes.RemoveAt(0);
                         }
-                        // GRAV (1200) is used here as the shortest gap in milliseconds until the
-                        // next line, so the gap is 1.2-7.2 s.
-                        m_iRevealTime = m_iTimer + (int)RandomGen.GetRand(GRAV, 7200);
+                        // The next line comes 1.2-7.2 s later.
+                        m_iRevealTime = m_iTimer + (int)RandomGen.GetRand(1200, 7200);
                         m_textBoxOffset = new Vector2(-80, 0);
                         int bubbleID = 2;
                         if (RandomGen.GetRand(0, 1) < .5)
