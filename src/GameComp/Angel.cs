@@ -41,22 +41,22 @@ namespace GameComp
             m_glow.Add(TextureContainer.GetSprite("images/spritesheet", new Rectangle(443, 694, 80, 58), default(Vector2), 23));
             // Negative origin offsets the wing glow 40 units to one side; the second copy is
             // turned by pi to mirror it.
-            m_glow.Last<SpriteInstance>().Origin = new Vector2(-40, 0);
-            m_glow.Last<SpriteInstance>().WidthScale *= 1.3f;
-            m_glow.Last<SpriteInstance>().Color = Color.Gold;
+            m_glow.Last().Origin = new Vector2(-40, 0);
+            m_glow.Last().WidthScale *= 1.3f;
+            m_glow.Last().Color = Color.Gold;
             // glow 2
             m_glow.Add(TextureContainer.GetSprite("images/spritesheet", new Rectangle(443, 694, 80, 58), default(Vector2), 23));
-            m_glow.Last<SpriteInstance>().Origin = new Vector2(-40, 0);
-            m_glow.Last<SpriteInstance>().Rotation = (float)Math.PI;
-            m_glow.Last<SpriteInstance>().WidthScale *= 1.3f;
-            m_glow.Last<SpriteInstance>().Color = Color.Gold;
+            m_glow.Last().Origin = new Vector2(-40, 0);
+            m_glow.Last().Rotation = (float)Math.PI;
+            m_glow.Last().WidthScale *= 1.3f;
+            m_glow.Last().Color = Color.Gold;
             // glow 3
             m_glow.Add(TextureContainer.GetSprite("images/spritesheet", new Rectangle(651, 700, 84, 72), default(Vector2), 22));
-            m_glow.Last<SpriteInstance>().SurfaceScale *= 3;
-            m_glow.Last<SpriteInstance>().Color = Color.Gold;
+            m_glow.Last().SurfaceScale *= 3;
+            m_glow.Last().Color = Color.Gold;
             m_glow.Add(TextureContainer.GetSprite("images/spritesheet", new Rectangle(651, 700, 84, 72), default(Vector2), 22.1f));
-            m_glow.Last<SpriteInstance>().SurfaceScale *= 3;
-            m_glow.Last<SpriteInstance>().Additive = true;
+            m_glow.Last().SurfaceScale *= 3;
+            m_glow.Last().Additive = true;
 
 
             m_outfit.Color = Color.Gold;

@@ -296,9 +296,7 @@ namespace GameComp
                 m_fFadeVal -= gameTime.FractionOfSecond * 2.5f;
                 // The colour darkens toward half brightness but never goes below 0.5.
                 m_fFadeVal = Math.Max(0.5f, m_fFadeVal);
-                Vector3 col = new Vector3(m_fFadeVal);
-                Color c = new Color(col);
-                m_outfit.Color = c;
+                m_outfit.Color = new Color(new Vector3(m_fFadeVal));
                 for (int i = 0; i < m_glows.Count; i++)
                 {
                     m_glows[i].Alpha -= gameTime.FractionOfSecond * 4f;
@@ -348,7 +346,7 @@ namespace GameComp
             }
             // The beam width swings between 200 and 480 with a period of about 1.13 s (2π × 180
             // ms).
-            m_glows.Last().WidthScale = 340f + 140f * (float)Math.Sin(((float)m_iTimer / 180f));
+            m_glows.Last().WidthScale = 340f + 140f * (float)Math.Sin(m_iTimer / 180f);
             m_outfit.Update(gameTime);
             // Once burning, the glows stay where the fire started instead of following the falling
             // body.

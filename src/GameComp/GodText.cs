@@ -61,12 +61,12 @@ namespace GameComp
             // A non-null s is shown as given and leaves the recent-use list untouched.
             if(s == null)
             {
-                int ind = (int)RandomGen.GetRand(0f, (float)m_possibleText.Count);
+                int ind = (int)RandomGen.GetRand(0f, m_possibleText.Count);
                 // The list holds at most Count / 2 indices, so at least half the pool is always
                 // free to pick.
                 while (m_usedTextInd.Contains(ind))
                 {
-                    ind = (int)RandomGen.GetRand(0f, (float)m_possibleText.Count);
+                    ind = (int)RandomGen.GetRand(0f, m_possibleText.Count);
                 }
                 s = m_possibleText[ind];
 
@@ -88,11 +88,11 @@ namespace GameComp
         {
             // The banner is at least its image width, or the text width plus 35 padding so long
             // taunts fit. Its height is kept.
-            m_spr.SurfaceScale = new Vector2((float)Math.Max(m_spr.GetSpriteImage().Width, SceneRenderer.GetStringWidth(fonts.testOut, m_text).X + 35f), m_spr.SurfaceScale.Y);
+            m_spr.SurfaceScale = new Vector2(Math.Max(m_spr.GetSpriteImage().Width, SceneRenderer.GetStringWidth(fonts.testOut, m_text).X + 35f), m_spr.SurfaceScale.Y);
             // Sits 80 below the top of the screen. The shake of up to ±5 shrinks linearly from its
             // full size at 0 ms to none at 4000 ms.
             m_spr.Position = SceneRenderer.GetCameraPosition() + new Vector2(0f, -SceneRenderer.GetScreenDim().Y / 2f + 80f)
-                + new Vector2(RandomGen.GetRand(-5f, 5f),RandomGen.GetRand(-5f, 5f)) * (1f - (float)m_iTimer / 4000f);
+                + new Vector2(RandomGen.GetRand(-5f, 5f),RandomGen.GetRand(-5f, 5f)) * (1f - m_iTimer / 4000f);
             m_spr.Draw(gameTime);
 
             // Text alpha follows the banner's, so both fade together.

@@ -53,8 +53,8 @@ namespace GameComp
 
         public ProjectileManager(List<GenericProjectile> proj, Rectangle r, Player p)
         {
-            m_charge = GameComp.SoundManager.GetSoundEffect("sfx/charge");
-            m_fire = GameComp.SoundManager.GetSoundEffect("sfx/fire");
+            m_charge = SoundManager.GetSoundEffect("sfx/charge");
+            m_fire = SoundManager.GetSoundEffect("sfx/fire");
 
             m_angels = new List<Angel>();
             m_angels.Add(new Angel(r, this));
@@ -179,12 +179,12 @@ namespace GameComp
             int i = (int)RandomGen.GetRand(0, colorNum);
             // create temp projectile holder
             m_projectileQueue.Add(Spawn(i, pos, dir));
-            m_projectileQueue.Last<GenericProjectile>().Color = m_colors[i];
+            m_projectileQueue.Last().Color = m_colors[i];
             // Shots charge for 900 ms before firing.
-            m_projectileTimers.Add((int)(0.9 * 1000));
+            m_projectileTimers.Add(900);
 
             // return projectile holder
-            return m_projectileQueue.Last<GenericProjectile>();
+            return m_projectileQueue.Last();
         }
 
         public void Update(TimeTracker gameTime)
@@ -206,7 +206,7 @@ namespace GameComp
                 {
                     // Next shot is 600-3000 ms away scaled by the multiplier, e.g. 3 x 1000 = 3 s
                     // early and 0.4 x 1000 = 0.4 s at the minimum.
-                    m_iSpawnTime = (int)((float)m_iTimer + (float)m_fSpawnRate * (int)RandomGen.GetRand(600, 3000));
+                    m_iSpawnTime = (int)(m_iTimer + m_fSpawnRate * (int)RandomGen.GetRand(600, 3000));
                     SoundManager.AddSoundToPlay(m_charge, 0.3f, 0f, 0);
                     m_angels[(int)RandomGen.GetRand(0, m_angels.Count)].Spawn();
                 }
@@ -243,7 +243,7 @@ namespace GameComp
 
                         // fire the projectile
                         m_projectiles.Add(Spawn(m_colors.IndexOf(m_projectileQueue[i].Color), m_projectileQueue[i].Position, dir));
-                        m_projectiles.Last<GenericProjectile>().Color = m_projectileQueue[i].Color;
+                        m_projectiles.Last().Color = m_projectileQueue[i].Color;
                         m_projectileQueue.RemoveAt(i);
                         SoundManager.AddSoundToPlay(m_fire, 0.4f,0,0);
                     }

@@ -37,8 +37,8 @@ namespace GameComp
             for (int i = 0; i < iNumProjectiles; i++)
             {
                 m_projectiles.Add(new GravBullet(m_position,
-                                                 new Vector2((float) Math.Cos(MathHelper.TwoPi * ((float) i / (float) iNumProjectiles)),
-                                                             (float) Math.Sin(MathHelper.TwoPi * ((float) i / (float) iNumProjectiles))),
+                                                 new Vector2((float) Math.Cos(MathHelper.TwoPi * ((float) i / iNumProjectiles)),
+                                                             (float) Math.Sin(MathHelper.TwoPi * ((float) i / iNumProjectiles))),
                                                  m_Target, m_border));
             }
         }
@@ -82,8 +82,8 @@ namespace GameComp
             for (int i = 0; i < iNumProjectiles; i++)
             {
                 m_projectiles.Add(new StraightShot(m_position,
-                                                   new Vector2((float) Math.Cos(MathHelper.TwoPi * ((float) i / (float) iNumProjectiles)),
-                                                               (float) Math.Sin(MathHelper.TwoPi * ((float) i / (float) iNumProjectiles))),
+                                                   new Vector2((float) Math.Cos(MathHelper.TwoPi * ((float) i / iNumProjectiles)),
+                                                               (float) Math.Sin(MathHelper.TwoPi * ((float) i / iNumProjectiles))),
                                                    m_Target, m_border));
             }
         }
@@ -123,8 +123,8 @@ namespace GameComp
             for (int i = 0; i < iNumProjectiles; i++)
             {
                 m_projectiles.Add(new StraightShot(m_position,
-                                                   new Vector2((float) Math.Cos(MathHelper.TwoPi * ((float) i / (float) iNumProjectiles)),
-                                                               (float) Math.Sin(MathHelper.TwoPi * ((float) i / (float) iNumProjectiles))),
+                                                   new Vector2((float) Math.Cos(MathHelper.TwoPi * ((float) i / iNumProjectiles)),
+                                                               (float) Math.Sin(MathHelper.TwoPi * ((float) i / iNumProjectiles))),
                                                    m_Target, m_border));
             }
         }

@@ -46,13 +46,12 @@ namespace Screens
 
             for (int i = 0; i < m_text.Count; i++)
             {
-                Color color = Color.Black;
                 // Each line sits 35 below the previous one, starting 120 in from half the
                 // background height. On an 800-high screen, line 0 is at y -280 and line 9 at y
                 // +35.
                 SceneRenderer.DrawStringCentered(fonts.testOut, m_text[i],
-                    m_bg.Position - new Vector2(0f, m_bg.SurfaceScale.Y / 2f - 120f - (float)i * 35f),
-                    color, new Vector2(.8f, .8f), 1000f);
+                    m_bg.Position - new Vector2(0f, m_bg.SurfaceScale.Y / 2f - 120f - i * 35f),
+                    Color.Black, new Vector2(.8f, .8f), 1000f);
                 
             }
         }

@@ -59,7 +59,7 @@ namespace Screens
             // over the first quarter second (Alpha drops by 4 per second).
             m_fade = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 10000f);
             m_fade.Color = Color.Black;
-            m_fade.SurfaceScale = new Vector2(1280, 800);
+            m_fade.SurfaceScale = SceneRenderer.GetScreenDim();
             m_fade.Alpha = 1.0f;
 
             // reset god text thinking
@@ -156,8 +156,8 @@ namespace Screens
                     m_iAscendTimer += (int)RandomGen.GetRand(500, 1500);
                     // Takes from the end of the pool so removal is O(1); if all 100 are out at
                     // once, Last throws on the empty pool.
-                    m_ascenders.Add(m_ascendersPool.Last<Ascender>());
-                    m_ascenders.Last<Ascender>().Init(false);
+                    m_ascenders.Add(m_ascendersPool.Last());
+                    m_ascenders.Last().Init(false);
                     m_ascendersPool.RemoveAt(m_ascendersPool.Count - 1);
                 }
                 // create clouds

@@ -65,7 +65,7 @@ namespace Screens
             // A full-screen white backdrop, then two half-transparent black panels: one behind the
             // taunt lines (160 up) and one behind the prompts (230 down).
             m_backdrop = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition(), 1f);
-            m_backdrop.SurfaceScale = new Vector2(1280f, 800f);
+            m_backdrop.SurfaceScale = SceneRenderer.GetScreenDim();
             m_backdrop.Alpha = 1f;
             m_textPanel = TextureContainer.GetSprite("images/whitesquare", SceneRenderer.GetCameraPosition() + new Vector2(0f, -160f), 10000f);
             m_textPanel.SurfaceScale = new Vector2(800f, 250f);
@@ -78,7 +78,7 @@ namespace Screens
 
             // Truncated to int so it can equal one loop index. The outfit with that index gets
             // true as its first constructor flag.
-            int iWinner = (int)RandomGen.GetRand(0f, (float)(score + 1));
+            int iWinner = (int)RandomGen.GetRand(0f, score + 1);
 
             m_velocities = new List<Vector2>();
             m_rotations = new List<float>();
