@@ -15,7 +15,7 @@ namespace GameComp
             m_projectiles = projectiles;
         }
 
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new BomberShot(pos, vel, p, border, projectiles);

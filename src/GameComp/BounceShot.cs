@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 namespace GameComp
 {
     /// <summary>
-    /// Lime shot with 1 in the slot the straight shots fill with 0, and a shorter 4000 lifetime.
+    /// Lime shot that bounces off the border (AI type 1), with a shorter 4000 lifetime.
     /// </summary>
     public class BounceShotNoGrav : GenericProjectile
     {
@@ -16,7 +16,7 @@ namespace GameComp
         /// <summary>
         /// Factory matching the shared Generate signature; the projectile list goes unused.
         /// </summary>
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new BounceShotNoGrav(pos, vel, p, border);
@@ -24,8 +24,8 @@ namespace GameComp
     }
 
     /// <summary>
-    /// Yellow shot falling under a downward pull of 1000 units per second squared, with 1 in that
-    /// same slot and a 4000 lifetime.
+    /// Yellow shot falling under a downward pull of 1000 units per second squared; it also bounces
+    /// off the border (AI type 1) and has a 4000 lifetime.
     /// </summary>
     public class BounceShotGrav : GenericProjectile
     {
@@ -38,7 +38,7 @@ namespace GameComp
         /// <summary>
         /// Factory matching the shared Generate signature; the projectile list goes unused.
         /// </summary>
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new BounceShotGrav(pos, vel, p, border);

@@ -13,7 +13,7 @@ namespace GameComp
         {
         }
 
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new ChasePause(pos, vel, p, border);

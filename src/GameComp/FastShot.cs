@@ -16,7 +16,7 @@ namespace GameComp
         /// <summary>
         /// Factory matching the shared Generate signature; the projectile list goes unused.
         /// </summary>
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new FastShot(pos, vel, p, border);

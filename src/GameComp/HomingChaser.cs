@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 namespace GameComp
 {
     /// <summary>
-    /// Shot passing 2 in the slot the other types fill with 0 or 1, and a shorter 5000 lifetime.
+    /// Homing shot (AI type 2): pulled toward the player as it flies, with a shorter 5000 lifetime.
     /// </summary>
     public class HomingChaser : GenericProjectile
     {
@@ -17,7 +17,7 @@ namespace GameComp
         /// <summary>
         /// Factory matching the shared Generate signature; the projectile list goes unused.
         /// </summary>
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new HomingChaser(pos, vel, p, border);

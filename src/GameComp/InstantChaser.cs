@@ -21,7 +21,7 @@ namespace GameComp
         /// <summary>
         /// Factory matching the shared Generate signature; vel and the projectile list go unused.
         /// </summary>
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new InstantChaser(pos, vel, p, border);

@@ -156,8 +156,8 @@ namespace GameComp
         }
 
         /// <summary>
-        /// Entry k is the time at which k generators are unlocked, e.g. 30 s gives 3 (types up to
-        /// FastShot). Past 140 s the loop finds no entry and all 17 are used.
+        /// The index of the first entry still ahead of the timer is the number of types unlocked:
+        /// 30 s gives 4 (up to HomingChaser); past 140 s none is ahead and all 17 are used.
         /// </summary>
         static int[] UnlockTimes = new int[13] { 0, 1, 2, 25 * 1000, 45 * 1000, 70 * 1000, 80 * 1000, 90 * 1000, 100 * 1000, 110 * 1000, 120 * 1000, 130 * 1000, 140 * 1000 };
         public GenericProjectile SpawnRandom(Vector2 pos, Vector2 dir)

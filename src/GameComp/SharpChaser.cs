@@ -16,7 +16,7 @@ namespace GameComp
         {
         }
 
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new SharpChaser(pos, vel, p, border);

@@ -15,7 +15,7 @@ namespace GameComp
             m_projectiles = projectiles;
         }
 
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new ShrapnelGrav(pos, vel, p, border, projectiles);
@@ -61,7 +61,7 @@ namespace GameComp
             m_projectiles = projectiles;
         }
 
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new ShrapnelNoGrav(pos, vel, p, border, projectiles);
@@ -104,7 +104,7 @@ namespace GameComp
             m_projectiles = projectiles;
         }
 
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new InstantShrapnelNoGrav(pos, vel, p, border, projectiles);

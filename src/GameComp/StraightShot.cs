@@ -16,10 +16,9 @@ namespace GameComp
         }
 
         /// <summary>
-        /// Hides the base Generate so callers can make this shot type through a uniform factory
-        /// signature.
+        /// Factory matching the shared Generate signature; the projectile list goes unused.
         /// </summary>
-        public new static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
+        public static GenericProjectile Generate(Vector2 pos, Vector2 vel, Rectangle border, Player p,
                                                      List<GenericProjectile> projectiles)
         {
             return new StraightShot(pos, vel, p, border);
