@@ -14,7 +14,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// The rules, branches and error paths that the jobs rest on.
+/// The rules, branches and error paths that play rests on.
 /// </summary>
 [Collection("game")]
 public class RuleTests

@@ -11,10 +11,10 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// One test a job of the game, played through its screens.
+/// One test for each thing the game does, played through its screens.
 /// </summary>
 [Collection("game")]
-public class JobTests
+public class PlayThroughTests
 {
     [Fact]
     public void Start_OpensTheTitleWithSixHoppingBystandersAndTheGodsPleas()
